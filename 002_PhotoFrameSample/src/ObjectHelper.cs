@@ -37,7 +37,7 @@ namespace PhotoFrameSample
         /// </summary>
         public static String MusicInfoText = "";
     
-        static double delay;
+        static double delay = 5;
 
     }
 }

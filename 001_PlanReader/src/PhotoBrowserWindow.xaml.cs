@@ -513,8 +513,8 @@ public partial class PhotoBrowserWindow : Window
 
         foreach (ListViewItem li in optionalListView.Items)
         {
-            // Highlighting is stored only as the prefix on Content, and restoring sets Content
-            // back to the bare name. Photo items then lose their folder-name part.
+            // Highlighting is stored only as the prefix on Content; restoring sets Content back to
+            // the form the list shows: the folder's name, or a photo's folder name and name.
             if (li.Content.ToString().StartsWith(FolderHighLighter))
             {
                 if(optionalListView == LV)
@@ -525,7 +525,7 @@ public partial class PhotoBrowserWindow : Window
                 else
                 {
                     Photo photoInfo = (Photo)li.Tag;
-                    li.Content = photoInfo.Name;
+                    li.Content = photoInfo.FolderName + " " + photoInfo.Name;
                 }
            }
         }
@@ -812,16 +812,8 @@ public partial class PhotoBrowserWindow : Window
             {
                 if (liFolder.Content.ToString() == photo.FolderName)
                 {
-                    if(ListViewMouseOver == LV)
-                    {
-                        Folder folderInfo = (Folder)liFolder.Tag;
-                        liFolder.Content = FolderHighLighter + folderInfo.Name;
-                     }
-                    else
-                    {
-                        Photo photoInfo = (Photo)liFolder.Tag;
-                        liFolder.Content = FolderHighLighter + photoInfo.Name;
-                    }
+                    Folder folderInfo = (Folder)liFolder.Tag;
+                    liFolder.Content = FolderHighLighter + folderInfo.Name;
 
                     LV.ScrollIntoView(liFolder);
 
@@ -902,7 +894,7 @@ public partial class PhotoBrowserWindow : Window
         // update folder if CurrentFolderChanged
         if(CurrentFolderChanged)
         {
-            List<Folder> folders = FileHelper.GetFolders(Folder.CurrentPhotoPath, Properties.Settings.Default.SortFolders, false);
+            List<Folder> folders = FileHelper.GetPhotoFolders(Folder.CurrentPhotoPath, Settings.Default.SortPhotoFolders, false);
             FillLv(folders);
         }
 
@@ -1116,7 +1108,7 @@ public partial class PhotoBrowserWindow : Window
          }
         #endregion
 
-        List<Folder> foldersR = FileHelper.GetFolders(Folder.CurrentPath, Settings.Default.SortFolders, false);
+        List<Folder> foldersR = FileHelper.GetPhotoFolders(Folder.CurrentPhotoPath, Settings.Default.SortPhotoFolders, false);
         FillLv(foldersR);
     }
 

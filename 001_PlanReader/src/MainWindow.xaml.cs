@@ -68,6 +68,8 @@ namespace PlanReader
         {
             PlayLists = XmlHelper.DeserializeObjectList<PlayList>(Settings.Default.DummyPlayList, "PlayList");
             FillLvPlayList(null);
+
+            Folder.CurrentPath = Settings.Default.StartupPath;
         }
 
         private void SaveSettings()

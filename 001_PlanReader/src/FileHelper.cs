@@ -27,7 +27,7 @@ namespace PlanReader
         const int FO_DELETE = 3;
         const int FOF_ALLOWUNDO = 0x40;
         const int FOF_NOCONFIRMATION = 0x0010;
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct SHFILEOPSTRUCT
         {
             public IntPtr hwnd;
@@ -289,6 +289,9 @@ namespace PlanReader
         {
             string file = new DirectoryInfo(filePath).Name;
             string tempFile = System.IO.Path.GetTempPath() + file;
+            // A name already taken in the temp folder gets a unique folder of its own.
+            if (System.IO.File.Exists(tempFile) || Directory.Exists(tempFile))
+                tempFile = System.IO.Path.Combine(Directory.CreateDirectory(System.IO.Path.GetTempPath() + Guid.NewGuid().ToString("N")).FullName, file);
             System.IO.File.Move(filePath, tempFile);
              // the from file path should be null terminated.
             SHFILEOPSTRUCT shf = new SHFILEOPSTRUCT();
@@ -420,8 +423,7 @@ namespace PlanReader
 
         public static string AppVersion()
         {
-            string appVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            appVersion = appVersion.Substring(0, 3);
+            string appVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(2);
             return appVersion;
         }
     }

@@ -58,9 +58,9 @@ namespace PlanReader
 
         private void Grid_DragEnter(object sender, DragEventArgs e)
         {
-            // File drops and drags from this same element show no drop effect; the drop itself is
-            // still passed on in Grid_Drop.
-            if (e.Data.GetDataPresent(DataFormats.FileDrop) || sender == e.Source)
+            // Drags that carry no files and drags from this same element show no drop effect; the
+            // drop itself is still passed on in Grid_Drop.
+            if (!e.Data.GetDataPresent(DataFormats.FileDrop) || sender == e.Source)
                 e.Effects = DragDropEffects.None;
         }
 
@@ -226,9 +226,13 @@ namespace PlanReader
         private void sldVolume_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Volume and position are only requested through Folder flags; the main window applies
-            // them and the next tick copies the result back.
-            Folder.MiniModeVolume = true;
-            Folder.MiniModeVolumeLevel = (int)this.sldVolume.Value;
+            // them and the next tick copies the result back. A click on the track moves the slider
+            // after this preview, so the level is read once the click is handled, before that tick.
+            Dispatcher.BeginInvoke(DispatcherPriority.Input, new Action(delegate
+            {
+                Folder.MiniModeVolume = true;
+                Folder.MiniModeVolumeLevel = (int)this.sldVolume.Value;
+            }));
         }
 
         private void sldVolume_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)

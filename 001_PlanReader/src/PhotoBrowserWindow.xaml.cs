@@ -399,7 +399,8 @@ public partial class PhotoBrowserWindow : Window
         //highlight and traverse sub folders
         List<Folder> folders = FileHelper.GetPhotoFolders(folderInfo.Path, Settings.Default.SortPhotoFolders, false);
 
-        // If reading the folder's photos fails, the click has no effect on either list.
+        // If reading the folder's photos fails, the click has no effect on either list, and the
+        // folder's toggle is undone.
         try
         {
             FileHelper.FillPhotos(folderInfo);
@@ -432,6 +433,7 @@ public partial class PhotoBrowserWindow : Window
         }
         catch
         {
+            li.IsSelected = !li.IsSelected;
         }
     }
         
@@ -451,11 +453,13 @@ public partial class PhotoBrowserWindow : Window
 
             int currentSelectedIndex = listView.ItemContainerGenerator.IndexFromContainer(listViewItemControl);
 
-            // Shift-click with no earlier click anchors the range at the first item.
-            if (LastSelectedIndex == -1)
+            // Shift-click with no earlier click, or an anchor left from a longer list, anchors the
+            // range at the first item.
+            if (LastSelectedIndex == -1 || LastSelectedIndex >= listView.Items.Count)
                 LastSelectedIndex = 0;
 
-            // The whole range takes the state of the anchor item, as in Windows Explorer.
+            // The whole range takes the state of the anchor item, as in Windows Explorer. Items
+            // already in that state are skipped, so their photos are not added twice.
             ListViewItem lastSelectedItem = (ListViewItem)listView.Items[LastSelectedIndex];
             bool selected = lastSelectedItem.IsSelected;
 
@@ -464,6 +468,8 @@ public partial class PhotoBrowserWindow : Window
                 for (int i = LastSelectedIndex; i <= currentSelectedIndex; i++)
                 {
                     ListViewItem li = (ListViewItem)listView.Items[i];
+                    if (li.IsSelected == selected)
+                        continue;
                     li.IsSelected = selected;
                     DoMouseClickOnListViewFolders(li);
                 }
@@ -474,6 +480,8 @@ public partial class PhotoBrowserWindow : Window
                 for (int i = currentSelectedIndex; i < LastSelectedIndex; i++)
                 {
                     ListViewItem li = (ListViewItem)listView.Items[i];
+                    if (li.IsSelected == selected)
+                        continue;
                     li.IsSelected = selected;
                     DoMouseClickOnListViewFolders(li);
                 }
@@ -662,6 +670,8 @@ public partial class PhotoBrowserWindow : Window
     private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
         SaveSettings();
+        folderSearchTimer.Stop();
+        CurrentFolderWatcher.Dispose();
     }
 
     private void btnShuffle_Click(object sender, RoutedEventArgs e)
@@ -795,11 +805,11 @@ public partial class PhotoBrowserWindow : Window
             Photo photo = (Photo)li.Tag;
             Folder.CurrentPhotoPath = photo.Path;
 
-            // Counts backslashes. "C:\Users" has one, so the parent is the drive and its list is
-            // built here. Deeper paths go through the Up handler instead.
+            // Counts backslashes. "C:\Users" has one, so the parent is the drive root "C:\" and its
+            // list is built here. Deeper paths go through the Up handler instead.
             if (Folder.CurrentPhotoPath.Length - Folder.CurrentPhotoPath.Replace("\\", "").Length == 1)  //traverse up 1 folder if the path holds a single backslash e.g. "C:\Users"
             {
-                Folder.CurrentPhotoPath = Folder.CurrentPhotoPath.Substring(0, Folder.CurrentPhotoPath.LastIndexOf("\\"));
+                Folder.CurrentPhotoPath = Folder.CurrentPhotoPath.Substring(0, Folder.CurrentPhotoPath.LastIndexOf("\\") + 1);
                 List<Folder> folders2 = FileHelper.GetPhotoFolders(Folder.CurrentPhotoPath, Settings.Default.SortPhotoFolders, false);
                 FillLv(folders2);
             }
@@ -891,16 +901,14 @@ public partial class PhotoBrowserWindow : Window
             }
         }
 
-        // update folder if CurrentFolderChanged
+        // update folder if CurrentFolderChanged. The flag is reset before the refresh, so a burst
+        // of watcher events within 250 ms causes a single refresh and a later event is kept.
         if(CurrentFolderChanged)
         {
+            CurrentFolderChanged = false;
             List<Folder> folders = FileHelper.GetPhotoFolders(Folder.CurrentPhotoPath, Settings.Default.SortPhotoFolders, false);
             FillLv(folders);
         }
-
-        // The flag is reset after every tick, so a burst of watcher events within 250 ms causes a
-        // single refresh.
-        CurrentFolderChanged = false;
     }
 
     private void txtSearch_TextChanged(object sender, TextChangedEventArgs e)
@@ -1220,12 +1228,15 @@ public partial class PhotoBrowserWindow : Window
         ListViewItem currentlySelectedListViewItem = (ListViewItem)LVPhotos.SelectedItem;
 
         List<Folder> folders = new List<Folder>();
+        List<Folder> selectedFolders = new List<Folder>();
 
         foreach (ListViewItem li in LV.Items)
         {
             Folder folder = new Folder();
             folder = (Folder)li.Tag;
             folders.Add(folder);  //backup lvItems
+            if (li.IsSelected)
+                selectedFolders.Add(folder);
         }
 
         LV.Items.Clear();
@@ -1249,7 +1260,9 @@ public partial class PhotoBrowserWindow : Window
                     if (currentFolder.Photos.Count != 0)
                     {
                         li.IsSelected = selectAll;
-                        FillLvPhotos(currentFolder, selectAll);
+                        // The photos of a folder that was already selected are listed already.
+                        if (!(selectAll && selectedFolders.Contains(currentFolder)))
+                            FillLvPhotos(currentFolder, selectAll);
                     }
                 }
             }
@@ -1280,9 +1293,9 @@ public partial class PhotoBrowserWindow : Window
 
     private void LVPhotos_DragEnter(object sender, DragEventArgs e)
     {
-        // For file drops, and for drags that start from the list itself, the effect is set to
-        // None.
-        if ((e.Data.GetDataPresent(DataFormats.FileDrop)) || (sender == e.Source))
+        // For drags that carry no files, and for drags that start from the list itself, the effect
+        // is set to None.
+        if ((!e.Data.GetDataPresent(DataFormats.FileDrop)) || (sender == e.Source))
             e.Effects = DragDropEffects.None;
     }
 

@@ -13,6 +13,7 @@ namespace PlanReader {
         private int LastSelectedIndex = -1;
         private bool ShowToolTip = false;
         private bool ToggleSort = false;
+        private PlayList UnsortedPlayList = new PlayList();
 
         public SearchWindow() {
             InitializeComponent();
@@ -42,6 +43,8 @@ namespace PlanReader {
 
         private void FillLvFromMainWindowPlayList(PlayList playList) {
             LV.Items.Clear();
+            // The Shift anchor belongs to the items just cleared.
+            LastSelectedIndex = -1;
             ListViewItem item;
             if (Folder.SearchMusicFilesTruePhotosFalse) {
                 foreach (MusicFile mp3 in playList.MusicFiles) {
@@ -67,6 +70,7 @@ namespace PlanReader {
         }
 
         private void btnGetPlayListFromMainWindow_Click(object sender, RoutedEventArgs e) {
+            ToggleSort = false;
             FillLvFromMainWindowPlayList(Folder.SearchPlayList);
         }
 
@@ -94,6 +98,8 @@ namespace PlanReader {
         private void Search(string dir, string searchTerm, bool MusicTruePhotoFalse) {
             try {
                 LV.Items.Clear();
+                LastSelectedIndex = -1;
+                ToggleSort = false;
                 txtWait.Visibility = Visibility.Visible;
                 string[] extensions;
                 if (MusicTruePhotoFalse)
@@ -150,7 +156,9 @@ namespace PlanReader {
                 }
                 txtWait.Visibility = Visibility.Hidden;
             }
-            catch {
+            catch (Exception ex) {
+                txtWait.Visibility = Visibility.Hidden;
+                MessageBox.Show(ex.Message, Title);
             }
         }
 
@@ -349,6 +357,7 @@ namespace PlanReader {
                         mp3 = (MusicFile)listViewItem.Tag;
                         musicFiles.Add(mp3);
                     }
+                    UnsortedPlayList.MusicFiles = musicFiles;
                     // sort listviewitems
                     musicFiles = musicFiles.OrderBy(o => o.FolderName + " - " + o.Name).ToList();
                     PlayList playList = new PlayList();
@@ -359,7 +368,7 @@ namespace PlanReader {
                     FillLvFromMainWindowPlayList(playList);
                 }
                 else
-                    FillLvFromMainWindowPlayList(Folder.SearchPlayList);
+                    FillLvFromMainWindowPlayList(UnsortedPlayList);
             }
             else {
                 // sort photos
@@ -371,13 +380,14 @@ namespace PlanReader {
                         photo = (Photo)listViewItem.Tag;
                         photos.Add(photo);
                     }
+                    UnsortedPlayList.Photos = photos;
                     photos = photos.OrderBy(o => o.FolderName + " - " + o.Name).ToList();
                     PlayList playList = new PlayList();
                     playList.Photos = photos;
                     FillLvFromMainWindowPlayList(playList);
                 }
                 else
-                    FillLvFromMainWindowPlayList(Folder.SearchPlayList);
+                    FillLvFromMainWindowPlayList(UnsortedPlayList);
             }
         }
 

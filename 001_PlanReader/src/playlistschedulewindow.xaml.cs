@@ -191,7 +191,7 @@ namespace PlanReader
                 if (cell == null)
                 {
                     // now try to bring into view and retreive the cell
-                    DG.ScrollIntoView(rowContainer, DG.Columns[column]);
+                    DG.ScrollIntoView(rowContainer.Item, DG.Columns[column]);
                     cell = (DataGridCell)cellPresenter.ItemContainerGenerator.ContainerFromIndex(column);
                 }
                 return cell;

@@ -95,8 +95,8 @@ namespace PhotoFrameSample
         // aysnc image loading
         private ImageSource AsyncSource = null;
         /// <summary>
-        /// Written by the worker thread in LoadImage and read on the UI thread, so it describes the
-        /// picture most recently loaded, which may run ahead of the one on screen.
+        /// Set on the UI thread together with AsyncSource, so it describes the picture that the
+        /// next switch shows.
         /// </summary>
         private int ExifOrientation = 0;
 
@@ -138,7 +138,7 @@ namespace PhotoFrameSample
             // picture and it is shown again.
             try
             {
-                ExifOrientation = ExifHelper.GetExifOrientation(uri.ToString());
+                int orientation = ExifHelper.GetExifOrientation(uri.ToString());
                 BitmapImage source = new BitmapImage();
                 source.BeginInit();
                 source.UriSource = new Uri(uri.ToString(), UriKind.Absolute);
@@ -147,18 +147,19 @@ namespace PhotoFrameSample
                 // Freezing lets the bitmap built on the worker thread be used by the UI thread.
                 source.Freeze();
 
-                // Hands the bitmap to the UI thread at the highest priority and blocks this worker
-                // until it is stored.
-                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new Action<ImageSource>(SetImage), source);
+                // Hands the bitmap and its orientation to the UI thread at the highest priority and
+                // blocks this worker until they are stored.
+                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new Action<ImageSource, int>(SetImage), source, orientation);
             }
             catch
             {
             }
         }
 
-        public void SetImage(ImageSource source)
+        public void SetImage(ImageSource source, int orientation)
         {
             AsyncSource = source;
+            ExifOrientation = orientation;
         }
 
         // wire up the Storyboard from XAML
@@ -291,6 +292,8 @@ namespace PhotoFrameSample
                 // A 20 ms tick; the fade steps in MusicInfoTimer_Tick count these ticks.
                 MusicInfoTimer.Interval = new TimeSpan(0, 0, 0, 0, 20);
                 MusicInfoTimer.Start();
+                this.Unloaded += (s, e) => MusicInfoTimer.Stop();
+                this.Loaded += (s, e) => MusicInfoTimer.Start();
 
                 // Runs one tick at once so the current song text is picked up without waiting.
                 MusicInfoTimer_Tick(new object(), new EventArgs());

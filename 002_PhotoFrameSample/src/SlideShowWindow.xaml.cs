@@ -34,6 +34,7 @@ namespace PhotoFrameSample
             SlideShowTimer.Tick += new EventHandler(SlideShowTimer_Tick);
             SlideShowTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
             SlideShowTimer.Start();
+            this.Closed += (s, e) => SlideShowTimer.Stop();
 
             SlideShowTimer_Tick(new object(), new EventArgs());
         }

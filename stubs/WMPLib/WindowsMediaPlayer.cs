@@ -115,6 +115,11 @@ namespace WMPLib
                 }
             }
 
+            // The interface's slot gap; the runtime gives it no slot, so only an implicit one fits.
+            public void _VtblGap1_9()
+            {
+            }
+
             public double duration
             {
                 get { return length; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using PlanReader;
 using Xunit;
 
@@ -72,5 +73,14 @@ public class FolderContentsTests
         Assert.Equal(2, FileHelper.CountFoldersInFolder(path));
         Assert.Equal(0, FileHelper.CountFoldersInFolder(null));
         Assert.Equal(-1, FileHelper.CountFoldersInFolder(Path.Combine(path, "gone")));
+    }
+
+    [Fact]
+    public void RecycleBinOperationHasTheShellsLayout()
+    {
+        // The shell's own layout in a 64-bit process: natural alignment, no packing.
+        Assert.Equal(32, (int)Marshal.OffsetOf<FileHelper.SHFILEOPSTRUCT>("fFlags"));
+        Assert.Equal(40, (int)Marshal.OffsetOf<FileHelper.SHFILEOPSTRUCT>("hNameMappings"));
+        Assert.Equal(56, Marshal.SizeOf<FileHelper.SHFILEOPSTRUCT>());
     }
 }

@@ -69,7 +69,7 @@ namespace PlanReader
             TagLib.File tagFile = TagLib.File.Create(musicFile.FullName);
             if (tagFile.Tag.Copyright == null)
                 return "";
-            return tagFile.Tag.Copyright.ToString();
+            return tagFile.Tag.Copyright;
         }
         internal static string GetAlbumAndYear(MusicFile musicFile)
         {

@@ -142,7 +142,7 @@ namespace PlanReader
             this.imgMusicFile.Opacity = img.Opacity;
 
             Button btn = (Button)Application.Current.MainWindow.FindName("btnPlay");
-            this.btnPlay.OpacityMask = (Brush)(btn.OpacityMask);
+            this.btnPlay.OpacityMask = btn.OpacityMask;
 
             // The sliders are hidden while stopped and only copied from the main window while
             // playing, so their values stay unchanged during a stop.
@@ -315,7 +315,7 @@ namespace PlanReader
                 BitmapFrame bmp = BitmapFrame.Create(si.Stream);
                 ImageBrush brush = new ImageBrush();
                 brush.ImageSource = bmp;
-                this.btnAlwaysOnTop.OpacityMask = (Brush)brush;
+                this.btnAlwaysOnTop.OpacityMask = brush;
                 this.ttAlwaysOnTop.Text = "Always on top";
             }
             else
@@ -325,7 +325,7 @@ namespace PlanReader
                 BitmapFrame bmp = BitmapFrame.Create(si.Stream);
                 ImageBrush brush = new ImageBrush();
                 brush.ImageSource = bmp;
-                this.btnAlwaysOnTop.OpacityMask = (Brush)brush;
+                this.btnAlwaysOnTop.OpacityMask = brush;
                 this.ttAlwaysOnTop.Text = "Not always on top";
             }
         }

@@ -435,9 +435,9 @@ namespace PhotoFrameSample
                         {
                             // Pan offset of -50 to 49, redrawn while under 5 in size so the
                             // movement stays visible.
-                            da.To = (double)rand.Next(-50, 50);
+                            da.To = rand.Next(-50, 50);
                         }
-                        while (Math.Abs((int) da.To.Value) < 5);
+                        while (Math.Abs(da.To.Value) < 5);
                     }
                     else if (da.Name == "scaleX" || da.Name == "scaleY")
                     {

@@ -65,9 +65,7 @@ namespace PlanReader
             // Selects the clicked item first so SelectedItems[0] below refers to it.
             LVPlayList.SelectedItem = li;
 
-            PlayList plyLst = new PlayList();
-
-            plyLst = (PlayList)li.Tag;
+            PlayList plyLst = (PlayList)li.Tag;
 
             // Prefixes the list index and a marker to the name, e.g. index 2 and "Rock" give
             // "2$TEMPFAVPLAYLIST$Rock"; this changes the shared PlayList object in place.
@@ -103,8 +101,7 @@ namespace PlanReader
             if (LVPlayList.SelectedItem != null)
             {
                 ListViewItem li = (ListViewItem)LVPlayList.SelectedItem;
-                PlayList plyLst = new PlayList();
-                plyLst = (PlayList)li.Tag;
+                PlayList plyLst = (PlayList)li.Tag;
 
                 plyLst.Name = LVPlayList.Items.IndexOf(LVPlayList.SelectedItems[0]).ToString() + "$TEMPFAVPLAYLIST$" + plyLst.Name;
 
@@ -136,9 +133,7 @@ namespace PlanReader
 
         private void LVPlayList_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            DependencyObject d;
-
-            d = (DependencyObject)(e.OriginalSource);
+            DependencyObject d = (DependencyObject)e.OriginalSource;
 
             // Walks up from the clicked element to its ListViewItem; clicks on empty space reach
             // LVPlayList and do nothing.

@@ -117,9 +117,8 @@ namespace PlanReader
                     return new List<BitmapImage>();
 
                 var lbi = new List<BitmapImage>();
-                foreach (TagLib.IPicture p in tagFile.Tag.Pictures)
+                foreach (TagLib.IPicture pic in tagFile.Tag.Pictures)
                 {
-                    TagLib.IPicture pic = p;
                     // Each picture's bytes back its own stream, which stays open because
                     // BitmapImage reads from it.
                     MemoryStream ms = new MemoryStream(pic.Data.Data);

@@ -97,7 +97,7 @@ namespace PlanReader
             else
                 this.Topmost = false;
 
-            TextBlock txtBlock = new TextBlock();
+            TextBlock txtBlock;
 
             // Relies on the main window naming LVPlayList, LVMusicFiles and the other elements
             // below; a renamed element makes FindName return null and the tick throws.

@@ -146,9 +146,7 @@ public partial class PhotoBrowserWindow : Window
 
     private void LoadSettings()
     {
-        List<PlayList> playLists = new List<PlayList>();
-
-        playLists = XmlHelper.DeserializeObjectList<PlayList>(Settings.Default.DummyPlayListPhoto, "PlayList");
+        List<PlayList> playLists = XmlHelper.DeserializeObjectList<PlayList>(Settings.Default.DummyPlayListPhoto, "PlayList");
 
         if (playLists.Count != 0)
         {
@@ -170,8 +168,7 @@ public partial class PhotoBrowserWindow : Window
 
         foreach (ListViewItem li in LVPhotos.Items)
         {
-            Photo photo = new Photo();
-            photo = (Photo)li.Tag;
+            Photo photo = (Photo)li.Tag;
             photos.Add(photo);
         }
 
@@ -213,8 +210,7 @@ public partial class PhotoBrowserWindow : Window
 
         foreach (ListViewItem li in LV.Items)
         {
-            Folder folder = new Folder();
-            folder = (Folder)li.Tag;
+            Folder folder = (Folder)li.Tag;
             folders.Add(folder);  //backup lvItems
         }
 
@@ -238,8 +234,7 @@ public partial class PhotoBrowserWindow : Window
                 //mark folders
                 foreach (ListViewItem li2 in LV.Items)
                 {
-                    Folder folder = new Folder();
-                    folder = (Folder)li2.Tag;
+                    Folder folder = (Folder)li2.Tag;
                     if (folder.Path == photo.Path)
                     {
                         if(!li2.IsSelected)
@@ -556,13 +551,11 @@ public partial class PhotoBrowserWindow : Window
 
             foreach (Photo photo in folder.Photos)
             {
-                Photo mp = photo;
-
                 ListViewItem li = new ListViewItem();
-                mp.ShuffleIndex = itemIndex;
-                mp.DisplayIndex = itemIndex;
-                li.Tag = mp;
-                li.Content = mp.FolderName + " " + mp.Name;
+                photo.ShuffleIndex = itemIndex;
+                photo.DisplayIndex = itemIndex;
+                li.Tag = photo;
+                li.Content = photo.FolderName + " " + photo.Name;
                 LVPhotos.Items.Add(li);
 
                 itemIndex++;
@@ -708,7 +701,7 @@ public partial class PhotoBrowserWindow : Window
 
         for (int i = 0; i < listPhotos.Count; i++)   //restore lvItems
         {
-            Photo photo = new Photo();
+            Photo photo;
             // Each position i takes the photo at the index given by element i of rg.RandomNumber.
             if (shuffle)
                 photo = listPhotos[rg.RandomNumber.ElementAt(i)];
@@ -740,8 +733,7 @@ public partial class PhotoBrowserWindow : Window
 
         foreach (ListViewItem li in LVPhotos.Items)
         {
-            Photo photo = new Photo();
-            photo = (Photo)li.Tag;
+            Photo photo = (Photo)li.Tag;
             listPhotos.Add(photo);
         }
 
@@ -1018,8 +1010,7 @@ public partial class PhotoBrowserWindow : Window
             List<Photo> photos = new List<Photo>();
             foreach (ListViewItem li in LVPhotos.Items)
             {
-                Photo photo = new Photo();
-                photo = (Photo)li.Tag;
+                Photo photo = (Photo)li.Tag;
                 photos.Add(photo);
             }
 
@@ -1141,8 +1132,7 @@ public partial class PhotoBrowserWindow : Window
                 //mark folders
                 foreach (ListViewItem li2 in LV.Items)
                 {
-                    Folder folder = new Folder();
-                    folder = (Folder)li2.Tag;
+                    Folder folder = (Folder)li2.Tag;
                     if (folder.Path == photo.Path)
                     {
                         if (!li2.IsSelected)
@@ -1232,8 +1222,7 @@ public partial class PhotoBrowserWindow : Window
 
         foreach (ListViewItem li in LV.Items)
         {
-            Folder folder = new Folder();
-            folder = (Folder)li.Tag;
+            Folder folder = (Folder)li.Tag;
             folders.Add(folder);  //backup lvItems
             if (li.IsSelected)
                 selectedFolders.Add(folder);
@@ -1244,25 +1233,24 @@ public partial class PhotoBrowserWindow : Window
         //restore lvItems
         foreach (Folder folder in folders)
         {
-            Folder currentFolder = folder;
             ListViewItem li = new ListViewItem();
-            li.Tag = currentFolder;
-            li.Content = currentFolder.Name;
+            li.Tag = folder;
+            li.Content = folder.Name;
             LV.Items.Add(li);
             
             // Only folders without subfolders add or remove photos. Parent folders are listed
             // again but left unselected.
-            if (FileHelper.CountFoldersInFolder(currentFolder.Path) == 0)
+            if (FileHelper.CountFoldersInFolder(folder.Path) == 0)
             {
-                FileHelper.FillPhotos(currentFolder);
-                if (currentFolder.Photos != null)
+                FileHelper.FillPhotos(folder);
+                if (folder.Photos != null)
                 {
-                    if (currentFolder.Photos.Count != 0)
+                    if (folder.Photos.Count != 0)
                     {
                         li.IsSelected = selectAll;
                         // The photos of a folder that was already selected are listed already.
-                        if (!(selectAll && selectedFolders.Contains(currentFolder)))
-                            FillLvPhotos(currentFolder, selectAll);
+                        if (!(selectAll && selectedFolders.Contains(folder)))
+                            FillLvPhotos(folder, selectAll);
                     }
                 }
             }
@@ -1325,8 +1313,7 @@ public partial class PhotoBrowserWindow : Window
 
                         foreach (string extension in musicExtensions)
                         {
-                            string extensionMatch = extension;
-                            if (extensionMatch.ToLower() == extensionSearch.ToLower())
+                            if (extension.ToLower() == extensionSearch.ToLower())
                             {
                                 System.IO.FileInfo foundExtraFile = new System.IO.FileInfo(fileName);
 
@@ -1362,8 +1349,7 @@ public partial class PhotoBrowserWindow : Window
 
                         foreach (string extension in musicExtensions)
                         {
-                            string extensionMatch = extension;
-                            if (extensionMatch.ToLower() == extensionSearch.ToLower())
+                            if (extension.ToLower() == extensionSearch.ToLower())
                             {
                                 Photo photo = new Photo();
                                 photo.Name = foundExtraFile.Name;

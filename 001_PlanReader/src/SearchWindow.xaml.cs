@@ -115,9 +115,8 @@ namespace PlanReader {
                     txtWait.Visibility = Visibility.Hidden;
                     return;
                 }
-                List<FileInfo> files = FileHelper.Files;
                 List<FileInfo> newlist = new List<FileInfo>();
-                newlist.AddRange(files);
+                newlist.AddRange(FileHelper.Files);
                 // Sorting by directory then file name keeps files of the same folder together.
                 newlist = newlist.OrderBy(o => o.DirectoryName + " - " + o.Name).ToList();
                 foreach (FileInfo file in newlist) {
@@ -182,8 +181,7 @@ namespace PlanReader {
                 List<MusicFile> musicFiles = new List<MusicFile>();
                 foreach (var itemSelected in LV.SelectedItems) {
                     ListViewItem item = (ListViewItem)itemSelected;
-                    MusicFile mp3 = new MusicFile();
-                    mp3 = (MusicFile)item.Tag;
+                    MusicFile mp3 = (MusicFile)item.Tag;
                     // test is song already in playlist ??
                     if (!Folder.SearchPlayList.MusicFiles.Any(f => f.FullName == mp3.FullName) || Folder.SearchAction == Folder.SearchActions.RemoveFromPlayList)
                         musicFiles.Add(mp3);
@@ -196,8 +194,7 @@ namespace PlanReader {
                 List<Photo> photos = new List<Photo>();
                 foreach (var itemSelected in LV.SelectedItems) {
                     ListViewItem item = (ListViewItem)itemSelected;
-                    Photo photo = new Photo();
-                    photo = (Photo)item.Tag;
+                    Photo photo = (Photo)item.Tag;
                     // test is photo already in playlist ??
                     if (!Folder.SearchPlayList.Photos.Any(f => f.FullName == photo.FullName) || Folder.SearchAction == Folder.SearchActions.RemoveFromPlayList)
                         photos.Add(photo);
@@ -353,8 +350,7 @@ namespace PlanReader {
                     List<MusicFile> musicFiles = new List<MusicFile>();
                     foreach (var item in LV.Items) {
                         ListViewItem listViewItem = (ListViewItem)item;
-                        MusicFile mp3 = new MusicFile();
-                        mp3 = (MusicFile)listViewItem.Tag;
+                        MusicFile mp3 = (MusicFile)listViewItem.Tag;
                         musicFiles.Add(mp3);
                     }
                     UnsortedPlayList.MusicFiles = musicFiles;
@@ -376,8 +372,7 @@ namespace PlanReader {
                     List<Photo> photos = new List<Photo>();
                     foreach (var item in LV.Items) {
                         ListViewItem listViewItem = (ListViewItem)item;
-                        Photo photo = new Photo();
-                        photo = (Photo)listViewItem.Tag;
+                        Photo photo = (Photo)listViewItem.Tag;
                         photos.Add(photo);
                     }
                     UnsortedPlayList.Photos = photos;

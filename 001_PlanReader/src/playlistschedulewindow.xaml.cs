@@ -58,7 +58,7 @@ namespace PlanReader
 
             for (int i = start; i < end; i++)
             {
-                DataGridCell c = new DataGridCell();
+                DataGridCell c;
                 PlayList p = Folder.ScheduledPlayLists[i];
                 // Items are added one at a time so GetCell below can find the row container for
                 // row i right after it is added.

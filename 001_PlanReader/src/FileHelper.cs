@@ -226,13 +226,13 @@ namespace PlanReader
                 // file matching two patterns is listed twice.
                 string[] extArray = Properties.Settings.Default.MusicExtensions.Split(';');
 
-                DirectoryInfo x = new DirectoryInfo(folder.Path);
+                DirectoryInfo di = new DirectoryInfo(folder.Path);
                 foreach (string extStr in extArray)
                 {
 
-                    FileInfo[] Files = x.GetFiles(extStr);
+                    FileInfo[] files = di.GetFiles(extStr);
 
-                    foreach (FileInfo file in Files)
+                    foreach (FileInfo file in files)
                     {
 
                         MusicFile iFile = new MusicFile();
@@ -259,16 +259,16 @@ namespace PlanReader
         public static List<BitmapImage> GetImagesFromDirectory(string directory, int minimumWidth, int minimumHeight)
         {
             string[] extArray = Properties.Settings.Default.ImageExtensions.Split(';');
-            DirectoryInfo x = new DirectoryInfo(directory);
+            DirectoryInfo di = new DirectoryInfo(directory);
             List<BitmapImage> result = new List<BitmapImage>();
             if (!Directory.Exists(directory)) return result;
             foreach (string extStr in extArray)
             {
                 //Getting all the image files in the selected directory
                  
-                FileInfo[] Files = x.GetFiles(extStr);
+                FileInfo[] files = di.GetFiles(extStr);
 
-                foreach (FileInfo file in Files)
+                foreach (FileInfo file in files)
                 {
                     Image image = new Image();
                     image.Source = new BitmapImage(new Uri(file.FullName));
@@ -307,14 +307,14 @@ namespace PlanReader
         public static List<string> GetPhotos(string path)
         {
             string[] extArray = Properties.Settings.Default.ImageExtensions.Split(';');
-            DirectoryInfo x = new DirectoryInfo(path);
+            DirectoryInfo di = new DirectoryInfo(path);
             List<string> _Photos = new List<string>();
             //Getting all the image files in the selected directory
             foreach (string extStr in extArray)
             {
-                FileInfo[] Files = x.GetFiles(extStr);
+                FileInfo[] files = di.GetFiles(extStr);
 
-                foreach (FileInfo file in Files)
+                foreach (FileInfo file in files)
                 {
 
 
@@ -331,14 +331,14 @@ namespace PlanReader
                 //all images
                 string[] extArray = Properties.Settings.Default.ImageExtensions.Split(';');
 
-                DirectoryInfo x = new DirectoryInfo(folder.Path);
+                DirectoryInfo di = new DirectoryInfo(folder.Path);
                 //Getting all the image files in the selected directory
                 foreach (string extStr in extArray)
                 {
                     
-                    FileInfo[] Files = x.GetFiles(extStr);
+                    FileInfo[] files = di.GetFiles(extStr);
 
-                    foreach (FileInfo file in Files)
+                    foreach (FileInfo file in files)
                     {
                         
                         Photo iFile = new Photo();

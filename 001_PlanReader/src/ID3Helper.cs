@@ -83,15 +83,15 @@ namespace PlanReader
                 if (!System.IO.File.Exists(musicFile.FullName))
                     return "";
                 TagLib.File tagFile = TagLib.File.Create(musicFile.FullName);
-                string s2 = "";
+                string albumAndYear = "";
                 if (tagFile.Tag.Album == null)
-                    s2 = musicFile.FolderName;
+                    albumAndYear = musicFile.FolderName;
                 else
-                    s2=tagFile.Tag.Album;
+                    albumAndYear=tagFile.Tag.Album;
                 // Year 0 means no year tag; otherwise it is appended, for example "Album (1999)".
                 if (tagFile.Tag.Year != 0)
-                    s2 = s2 + " (" + tagFile.Tag.Year.ToString() + ")";
-                return s2;
+                    albumAndYear = albumAndYear + " (" + tagFile.Tag.Year.ToString() + ")";
+                return albumAndYear;
             }
             catch
             {

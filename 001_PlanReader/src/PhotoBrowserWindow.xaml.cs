@@ -328,7 +328,7 @@ public partial class PhotoBrowserWindow : Window
         string folderPath = Folder.CurrentPhotoPath;
         string highlightPath = Folder.CurrentPhotoPath;
 
-        bool actorIsRoot = false;
+        bool isRoot = false;
         // A path with no backslash, such as "C:", or one ending in one, such as "C:\" or the "\"
         // set by Home, is treated as a root. A drive list is then built instead of a parent
         // folder.
@@ -338,7 +338,7 @@ public partial class PhotoBrowserWindow : Window
         }
         else
         {
-            actorIsRoot = true;
+            isRoot = true;
             highlightPath = highlightPath + "\\";
         }
 
@@ -348,7 +348,7 @@ public partial class PhotoBrowserWindow : Window
         if (path.EndsWith(":"))
             path = path + "\\";
 
-        List<Folder> folders = FileHelper.GetPhotoFolders(path, Settings.Default.SortPhotoFolders, actorIsRoot);
+        List<Folder> folders = FileHelper.GetPhotoFolders(path, Settings.Default.SortPhotoFolders, isRoot);
 
         FillLv(folders);
 
@@ -539,9 +539,9 @@ public partial class PhotoBrowserWindow : Window
         bool currentPhotoMatch = false;
 
         Photo currentPhoto = new Photo();
-        ListViewItem came = (ListViewItem)LVPhotos.SelectedItem;
-        if (came != null)
-            currentPhoto = (Photo)came.Tag;
+        ListViewItem selectedPhotoItem = (ListViewItem)LVPhotos.SelectedItem;
+        if (selectedPhotoItem != null)
+            currentPhoto = (Photo)selectedPhotoItem.Tag;
 
         if (select)// items added
         {
@@ -608,15 +608,15 @@ public partial class PhotoBrowserWindow : Window
 
         // Items.Count is never 0 here because of the return above, so this reduces to "nothing was
         // selected, or the selected photo was removed". Example: a photo was selected and its
-        // folder was removed, so came != null and currentPhotoMatch == true, and the first photo
-        // becomes current.
-        if (!((LVPhotos.Items.Count == 0 || (came != null)) && (LVPhotos.Items.Count == 0 || currentPhotoMatch == false)))
+        // folder was removed, so selectedPhotoItem != null and currentPhotoMatch == true, and the
+        // first photo becomes current.
+        if (!((LVPhotos.Items.Count == 0 || (selectedPhotoItem != null)) && (LVPhotos.Items.Count == 0 || currentPhotoMatch == false)))
         {
             NextPhoto(0);
             LVPhotos.SelectedItem = LVPhotos.Items[0];
             ListviewHelper.ScrollListView(LVPhotos, 0);
-            came = (ListViewItem)LVPhotos.SelectedItem;
-            currentPhoto = (Photo)came.Tag;
+            selectedPhotoItem = (ListViewItem)LVPhotos.SelectedItem;
+            currentPhoto = (Photo)selectedPhotoItem.Tag;
         }
 
         CurrentPhoto = currentPhoto;
@@ -693,9 +693,9 @@ public partial class PhotoBrowserWindow : Window
             listPhotos = listPhotos.OrderBy(o => o.ShuffleIndex).ToList();
 
         Photo currentPhoto = new Photo();
-        ListViewItem came = (ListViewItem)LVPhotos.SelectedItem;
-        if (came != null)
-            currentPhoto = (Photo)came.Tag;
+        ListViewItem selectedPhotoItem = (ListViewItem)LVPhotos.SelectedItem;
+        if (selectedPhotoItem != null)
+            currentPhoto = (Photo)selectedPhotoItem.Tag;
 
         LVPhotos.Items.Clear();
 
@@ -1045,9 +1045,9 @@ public partial class PhotoBrowserWindow : Window
         bool currentPhotoMatch = false;
 
         Photo currentPhoto = new Photo();
-        ListViewItem came = (ListViewItem)LVPhotos.SelectedItem;
-        if (came != null)
-            currentPhoto = (Photo)came.Tag;
+        ListViewItem selectedPhotoItem = (ListViewItem)LVPhotos.SelectedItem;
+        if (selectedPhotoItem != null)
+            currentPhoto = (Photo)selectedPhotoItem.Tag;
 
         List<ListViewItem> listviewItems = new List<ListViewItem>();
 
@@ -1100,7 +1100,7 @@ public partial class PhotoBrowserWindow : Window
         // This is the same test as in FillLvPhotos; Items.Count is never 0 here. The first photo
         // is selected only when nothing was selected before or the selected photo was among those
         // removed.
-        if (!((LVPhotos.Items.Count == 0 || (came != null)) && (LVPhotos.Items.Count == 0 || currentPhotoMatch == false)))
+        if (!((LVPhotos.Items.Count == 0 || (selectedPhotoItem != null)) && (LVPhotos.Items.Count == 0 || currentPhotoMatch == false)))
         {
             if (LVPhotos.Items.Count != 0)
                 LVPhotos.SelectedIndex = 0;
@@ -1309,9 +1309,9 @@ public partial class PhotoBrowserWindow : Window
                         // case-insensitively with each ';'-separated entry of ImageExtensions.
                         string extensionSearch = "*" + fileName.Substring(fileName.LastIndexOf("."));
 
-                        string[] musicExtensions = PlanReader.Properties.Settings.Default.ImageExtensions.Split(';');
+                        string[] imageExtensions = PlanReader.Properties.Settings.Default.ImageExtensions.Split(';');
 
-                        foreach (string extension in musicExtensions)
+                        foreach (string extension in imageExtensions)
                         {
                             if (extension.ToLower() == extensionSearch.ToLower())
                             {
@@ -1345,9 +1345,9 @@ public partial class PhotoBrowserWindow : Window
 
                         string extensionSearch = "*" + foundExtraFile.Name.Substring(foundExtraFile.Name.LastIndexOf("."));
 
-                        string[] musicExtensions = PlanReader.Properties.Settings.Default.ImageExtensions.Split(';');
+                        string[] imageExtensions = PlanReader.Properties.Settings.Default.ImageExtensions.Split(';');
 
-                        foreach (string extension in musicExtensions)
+                        foreach (string extension in imageExtensions)
                         {
                             if (extension.ToLower() == extensionSearch.ToLower())
                             {

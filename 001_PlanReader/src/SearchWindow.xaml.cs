@@ -224,23 +224,22 @@ namespace PlanReader {
                 // With no earlier click, the first item becomes the anchor of the range.
                 if (LastSelectedIndex == -1)
                     LastSelectedIndex = 0;
-                // ckeckbox of lastselected
-                ListViewItem checkboxitem = (ListViewItem)listView.Items[LastSelectedIndex];
+                ListViewItem lastSelectedItem = (ListViewItem)listView.Items[LastSelectedIndex];
                 // A Shift range copies the anchor item's current state, so it can select or
                 // unselect a whole range.
-                bool IsChecked = checkboxitem.IsSelected;
+                bool selected = lastSelectedItem.IsSelected;
                 // Going forward, both ends are set: anchor 2 and click 5 set items 2 to 5. Going
                 // backward, the anchor is left as it is: anchor 5 and click 2 set items 2 to 4.
                 if (LastSelectedIndex < targetitemindex) {
                     for (int i = LastSelectedIndex; i <= targetitemindex; i++) {
                         ListViewItem newitem = (ListViewItem)listView.Items[i];
-                        newitem.IsSelected = IsChecked;
+                        newitem.IsSelected = selected;
                     }
                 }
                 else {
                     for (int i = targetitemindex; i < LastSelectedIndex; i++) {
                         ListViewItem newitem = (ListViewItem)listView.Items[i];
-                        newitem.IsSelected = IsChecked;
+                        newitem.IsSelected = selected;
                     }
                 }
                 // The clicked item becomes the anchor for the next Shift click.

@@ -750,7 +750,7 @@ public partial class PhotoBrowserWindow : Window
             PhotoFrameSample.ObjectHelper.DisplayIndices.AddRange(displayIndices);
 
             ListViewItem selectedPhotoLi = (ListViewItem)LVPhotos.SelectedItem;
-            Photo selectedPhoto = new Photo();
+            Photo selectedPhoto;
             if (selectedPhotoLi != null)
             {
                 selectedPhoto = (Photo)selectedPhotoLi.Tag;

@@ -19,11 +19,9 @@ namespace PhotoFrameSample
             // which callers treat as no rotation.
             try
             {
-                int orient = 1;
-                
                 TagLib.File f = TagLib.File.Create(file);
                 TagLib.IFD.IFDTag picTag = f.GetTag(TagLib.TagTypes.TiffIFD) as TagLib.IFD.IFDTag;
-                orient = (int)picTag.Orientation;
+                int orient = (int)picTag.Orientation;
 
 
                 return orient;
